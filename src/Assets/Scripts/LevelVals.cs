@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections;
+
+public class LevelVals : MonoBehaviour {
+	
+	public int timeW;
+}

@@ -1,0 +1,6 @@
+// Stand-in for the Virtual Controls Suite's on-screen button (VCButtonBase): no touch input here.
+using UnityEngine;
+
+public class VCButtonBase : MonoBehaviour
+{
+}
