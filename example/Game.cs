@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Facebook;
+using UnityEngine;
+
+public static class Game
+{
+    static readonly Dictionary<string, int> Words = new Dictionary<string, int> { { "crash", 1 }, { "wait", 2 }, { "drive", 2 }, { "click", 2 }, { "park", 2 }, { "slide", 3 } };
+
+    public static void Start(bool insideFacebook)
+    {
+        FB.insideFacebook = insideFacebook;
+        Scenes.Add();
+        Application.LoadLevelAsync(0);
+        Player.Frame();
+    }
+
+    public static string Command(string line)
+    {
+        string[] word = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        string command = word.Length > 0 ? word[0] : "";
+        int count;
+        if (!Words.TryGetValue(command, out count) || word.Length != count) return "unknown command: " + line + "\n";
+        if (command == "wait" || command == "drive")
+        {
+            Player.axes["Vertical"] = command == "drive" ? 1 : 0;
+            Player.Run(float.Parse(word[1], CultureInfo.InvariantCulture));
+            Player.axes["Vertical"] = 0;
+            return Screen();
+        }
+        string name = command == "crash" ? "Car" : command == "park" ? "ParkingSpot" : word.Length > 1 ? word[1] : "";
+        GameObject target = Find(name);
+        if (name.Length > 0 && target == null) return "not on the screen: " + name + "\n";
+        if (command == "click") target.SendMessage("OnClick");
+        else if (command == "slide")
+        {
+            UISlider slider = target.GetComponent<UISlider>();
+            slider.value = float.Parse(word[2], CultureInfo.InvariantCulture);
+            foreach (Action change in slider.onChange) change();
+        }
+        else if (command == "crash") target.SendMessage("OnCollisionEnter", new Collision());
+        else if (command == "park")
+        {
+            for (int i = 1; i <= 4; i++)
+            {
+                Find("Wheel" + i).SendMessage(i <= int.Parse(word[1]) ? "OnTriggerEnter" : "OnTriggerExit", target.collider);
+            }
+        }
+        do Player.Frame(); while (Player.loading);
+        return Screen();
+    }
+
+    public static GameObject Find(string name)
+    {
+        return Player.objects.FirstOrDefault(go => go.name == name && OnScreen(go));
+    }
+
+    static bool OnScreen(GameObject go)
+    {
+        return go.activeInHierarchy && (go.collider == null || go.collider.enabled);
+    }
+
+    public static string Screen()
+    {
+        StringBuilder screen = new StringBuilder("music: " + AudioController.music + "\n");
+        Print(Player.objects.Where(go => go.transform.parent == null).Select(go => go.transform), "", screen);
+        return screen.ToString();
+    }
+
+    static void Print(IEnumerable<Transform> objects, string indent, StringBuilder screen)
+    {
+        string leaves = "";
+        foreach (Transform t in objects.Where(t => OnScreen(t.gameObject)))
+        {
+            UILabel label = t.GetComponent<UILabel>();
+            UIProgressBar bar = t.GetComponent<UIProgressBar>();
+            Transform[] children = t.Cast<Transform>().Where(c => OnScreen(c.gameObject)).ToArray();
+            if (label == null && bar == null && children.Length == 0)
+            {
+                leaves += (leaves.Length > 0 ? " " : indent) + t.name;
+                continue;
+            }
+            if (leaves.Length > 0) screen.Append(leaves + "\n");
+            leaves = "";
+            screen.Append(indent + t.name);
+            if (label != null) screen.Append(": " + label.text);
+            if (bar != null) screen.Append(" [" + bar.value.ToString("0.00", CultureInfo.InvariantCulture) + "]");
+            screen.Append("\n");
+            Print(children, indent + "  ", screen);
+        }
+        if (leaves.Length > 0) screen.Append(leaves + "\n");
+    }
+}
