@@ -24,29 +24,31 @@ public static class Game
         string command = word.Length > 0 ? word[0] : "";
         int count;
         if (!Words.TryGetValue(command, out count) || word.Length != count) return "unknown command: " + line + "\n";
+        float number = 0;
+        if (command != "click" && count > 1 && !float.TryParse(word[count - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number)) return "not a number: " + word[count - 1] + "\n";
         if (command == "wait" || command == "drive")
         {
             Player.axes["Vertical"] = command == "drive" ? 1 : 0;
-            Player.Run(float.Parse(word[1], CultureInfo.InvariantCulture));
+            Player.Run(number);
             Player.axes["Vertical"] = 0;
             return Screen();
         }
-        string name = command == "crash" ? "Car" : command == "park" ? "ParkingSpot" : word.Length > 1 ? word[1] : "";
+        string name = command == "crash" ? "Car" : command == "park" ? "ParkingSpot" : word[1];
         GameObject target = Find(name);
-        if (name.Length > 0 && target == null) return "not on the screen: " + name + "\n";
+        if (target == null || (command == "slide" && target.GetComponent<UISlider>() == null)) return "not on the screen: " + name + "\n";
         if (command == "click") target.SendMessage("OnClick");
         else if (command == "slide")
         {
             UISlider slider = target.GetComponent<UISlider>();
-            slider.value = float.Parse(word[2], CultureInfo.InvariantCulture);
+            slider.value = number;
             foreach (Action change in slider.onChange) change();
         }
         else if (command == "crash") target.SendMessage("OnCollisionEnter", new Collision());
-        else if (command == "park")
+        else
         {
             for (int i = 1; i <= 4; i++)
             {
-                Find("Wheel" + i).SendMessage(i <= int.Parse(word[1]) ? "OnTriggerEnter" : "OnTriggerExit", target.collider);
+                Find("Wheel" + i).SendMessage(i <= number ? "OnTriggerEnter" : "OnTriggerExit", target.collider);
             }
         }
         do Player.Frame(); while (Player.loading);

@@ -11,7 +11,8 @@ public static class Program
         string line;
         while (!Player.quit && (line = Console.ReadLine()) != null)
         {
-            Console.Write("> " + line + "\n" + Game.Command(line));
+            Console.Write("> " + line + "\n");
+            Console.Write(Game.Command(line));
         }
     }
 }
