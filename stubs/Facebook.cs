@@ -12,7 +12,6 @@ namespace Facebook
 
     public class FBResult
     {
-        public string Error;
     }
 
     public static class FB
@@ -32,12 +31,11 @@ namespace Facebook
         public static void Login(string scope, FacebookDelegate callback)
         {
             Console.WriteLine("FB.Login " + scope);
-            callback(new FBResult { Error = "nobody can sign in here" });
+            callback(new FBResult());
         }
 
         public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription, string picture, string mediaSource, string actionName, string actionLink, string reference, Dictionary<string, string[]> properties, FacebookDelegate callback)
         {
-            if (callback != null) callback(new FBResult { Error = "not signed in" });
         }
     }
 }

@@ -26,7 +26,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message;
     }
 
 #pragma warning disable 67
@@ -41,7 +40,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+            if (AdFailedToLoad != null) AdFailedToLoad(this, new AdFailedToLoadEventArgs());
         }
 
         public void Show()
