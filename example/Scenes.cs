@@ -71,7 +71,7 @@ public static class Scenes
         gm.ads3WebVitality = new[] { Promo("Ads3", promo, gm.Ads3Button, false) };
         gm.adsVitality = Obj("AdsCarousel", promo, false);
         gm.adsVitality.AddComponent<Renderer>();
-        gm.exitPanel = Add<UIPanel>("ExitPanel", root);
+        gm.exitPanel = Add<UIPanel>("ExitPanel", root, false);
         Label("Question", gm.exitPanel.transform, "Exit the game?");
         Button("YesButton", gm.exitPanel.transform, gm.YesButton);
         Button("NoButton", gm.exitPanel.transform, gm.NoButton);

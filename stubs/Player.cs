@@ -13,9 +13,11 @@ namespace UnityEngine
         public static List<GameObject> objects = new List<GameObject>();
         public static List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         public static Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static List<KeyCode> keys = new List<KeyCode>();
         public static bool quit;
         internal static bool building;
         internal static int pendingLevel = -1;
+        internal static int askedFrame;
         internal static AsyncOperation pendingLoad;
         internal static List<Routine> routines = new List<Routine>();
         internal static int frame;
@@ -29,7 +31,7 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            if (loading) Load();
+            if (loading && frame >= askedFrame + 2) Load();
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.transform.parent is null) Wake(go);
@@ -42,6 +44,7 @@ namespace UnityEngine
                 else if (!r.done && r.Ready()) r.Step();
             }
             routines.RemoveAll(r => r.done);
+            keys.Clear();
             Time.time = frame * Time.deltaTime;
         }
 

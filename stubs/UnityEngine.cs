@@ -424,6 +424,16 @@ namespace UnityEngine
             Player.axes.TryGetValue(axisName, out value);
             return value;
         }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return Player.keys.Contains(key);
+        }
+    }
+
+    public enum KeyCode
+    {
+        Escape = 27
     }
 
     public static class Application
@@ -441,6 +451,7 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(int index)
         {
             Player.pendingLevel = index;
+            Player.askedFrame = Player.frame;
             return Player.pendingLoad = new AsyncOperation();
         }
 

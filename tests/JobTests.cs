@@ -1,5 +1,6 @@
 using System.Linq;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -82,12 +83,13 @@ public class JobTests : Play
         Stars(3, 3, 2);
         SaveManager.SetSelectableItems();
         Assert.Contains("TotalStars: 8  stars", Do("click GoToSelect", "wait 1"));
-        Do("click GoToNextItem", "wait 1");
+        string screen = Do("click GoToNextItem", "wait 1");
         Assert.Equal(2, SaveManager.GetCurrentItem());
-        Assert.Equal(-549, Game.Find("CarLock").transform.localPosition.y);
-        Assert.Contains("CarLockText: GET  AT  LEAST   16   STARS  TO  UNLOCK  THIS  CAR", Do("click GoToNextItem", "wait 1"));
-        Assert.Equal(-439, Game.Find("CarLock").transform.localPosition.y);
-        Assert.Equal(3f, Game.Find("CarPlatform").transform.localPosition.x);
+        Assert.Contains("CarPlatform (1.5, 0, 0)", screen);
+        Assert.Contains("CarLock (0, -549, 0)", screen);
+        screen = Do("click GoToNextItem", "wait 1");
+        Assert.Contains("CarPlatform (3, 0, 0)", screen);
+        Assert.Contains("CarLock (0, -439, 0)\n      CarLockText: GET  AT  LEAST   16   STARS  TO  UNLOCK  THIS  CAR", screen);
         Assert.Equal(2, SaveManager.GetCurrentItem());
         Do("click GoToNextItem", "wait 1");
         Assert.Equal(1, SaveManager.GetCurrentItem());
@@ -195,18 +197,21 @@ public class JobTests : Play
         screen = Do("wait 0.2");
         Assert.DoesNotContain("Move:", screen);
         Assert.Contains("Instr:", screen);
-        Assert.DoesNotContain("Instr:", Do("click GoToPause", "click RestartLevel"));
+        Do("click GoToPause", "click RestartLevel");
+        Assert.DoesNotContain("Instr:", Game.Screen());
     }
 
     [Fact]
     public void LoadingScreenShowsAHintAndSpinsItsLoader()
     {
         Game.Start(false);
-        MainMenu.Instance.load.SetActive(true);
-        string screen = Do("wait 1");
-        Assert.Matches("Hint: [A-Z]", screen);
-        Assert.Equal(-200f, Game.Find("Loader").transform.eulerAngles.z, 2);
-        Assert.Equal(-200f, Game.Find("Wheel").transform.eulerAngles.z, 2);
+        Transform loader = MainMenu.Search(MainMenu.Instance.load.transform, "Loader");
+        Transform wheel = MainMenu.Search(MainMenu.Instance.load.transform, "Wheel");
+        string screen = Do("click GoToSelect", "click GoToLevelSelect", "click Level_1");
+        string[] hints = (string[])typeof(Hints).GetField("hint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(new Hints());
+        Assert.Contains(hints, hint => screen.StartsWith("music: Menu\nGameManager Main Camera MainMenu\nUI Root\n  GoToLast\n  LoadingScreen\n    Loading\n      Hint: " + hint + "\n      Wheel Loader\nmusic: Game\n"));
+        Assert.Equal(-200f / 30, loader.eulerAngles.z, 2);
+        Assert.Equal(-200f / 30, wheel.eulerAngles.z, 2);
     }
 
     [Fact]
@@ -249,13 +254,14 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void ExitDialogNoResumesThePausedGameAndYesQuits()
+    public void EscapeOpensTheExitDialogThatPausesTheGameNoResumesAndYesQuits()
     {
-        StartLevel(1);
-        GameMenu.Instance.setPausedGame(true);
+        Assert.DoesNotContain("ExitPanel", StartLevel(1));
+        Assert.Contains("ExitPanel", Do("wait 2", "key Escape"));
+        Assert.Contains("Time: 00:38", Do("wait 3"));
         Assert.DoesNotContain("ExitPanel", Do("click NoButton"));
-        Assert.False(GameMenu.Instance.isPausedGame());
-        Game.Start(false);
+        Assert.Contains("Time: 00:34", Do("wait 1"));
+        Assert.Contains("ExitPanel", Do("click GoToPause", "click GoToMenu", "key Escape"));
         Do("click YesButton");
         Assert.True(Player.quit);
         Assert.EndsWith("Quit\n", output.ToString());

@@ -192,7 +192,15 @@ internal class GameManager : MonoBehaviour
 
     void Update()
     {
-
+        if (Input.GetKeyDown(KeyCode.Escape) && !existScreen)
+        {
+            NGUITools.SetActive(exitPanel.gameObject, true);
+            existScreen = true;
+            if (GameUtil.isPlayingGame)
+            {
+                GameMenu.Instance.setPausedGame(true);
+            }
+        }
     }
 
     public void NoButton()
