@@ -77,9 +77,9 @@ public static class Scenes
         Button("NoButton", gm.exitPanel.transform, gm.NoButton);
     }
 
-    static GameObject LoadingScreen(Transform root)
+    static GameObject LoadingScreen()
     {
-        GameObject load = Obj("Loading", Obj("LoadingScreen", root).transform, false);
+        GameObject load = Obj("Loading", Obj("LoadingScreen", null).transform, false);
         Hints hints = load.AddComponent<Hints>();
         hints.hintText = Label("Hint", load.transform, "");
         hints.loading = Obj("Wheel", load.transform).transform;
@@ -152,7 +152,7 @@ public static class Scenes
         }
 
         Wire(gm, settings.transform, start.transform, root);
-        menu.load = LoadingScreen(root);
+        menu.load = LoadingScreen();
     }
 
     static void LevelScene()
@@ -211,6 +211,6 @@ public static class Scenes
         menu.volan = Obj("SteeringWheel", game.transform);
 
         Wire(gm, pause.transform, pause.transform, root);
-        menu.load = LoadingScreen(root);
+        menu.load = LoadingScreen();
     }
 }

@@ -46,6 +46,8 @@ public class MainMenu : MonoBehaviour
     private void Awake()
     {
         Application.targetFrameRate = 30;
+        if (GameUtil.loadScreen != null) Destroy(GameUtil.loadScreen);
+        GameUtil.loadScreen = load.transform.parent.gameObject;
         DontDestroyOnLoad(load.transform.parent.gameObject);
         load.SetActive(false);
     }

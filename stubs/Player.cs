@@ -107,7 +107,7 @@ namespace UnityEngine
             pendingLoad.isDone = true;
         }
 
-        private static void Destroy(GameObject go)
+        internal static void Destroy(GameObject go)
         {
             go.destroyed = true;
             objects.Remove(go);

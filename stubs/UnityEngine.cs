@@ -54,6 +54,11 @@ namespace UnityEngine
             return null;
         }
 
+        public static void Destroy(Object obj)
+        {
+            Player.Destroy((GameObject)obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             Component c = target as Component;

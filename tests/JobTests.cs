@@ -186,6 +186,7 @@ public class JobTests : Play
         screen = Do("click GoToPause", "click GoToMenu");
         Assert.Equal(0, Application.loadedLevel);
         Assert.Contains("  StartScreen", screen);
+        Assert.Single(Player.objects, go => go.name == "LoadingScreen");
     }
 
     [Fact]
@@ -209,7 +210,9 @@ public class JobTests : Play
         Transform wheel = MainMenu.Search(MainMenu.Instance.load.transform, "Wheel");
         string screen = Do("click GoToSelect", "click GoToLevelSelect", "click Level_1");
         string[] hints = (string[])typeof(Hints).GetField("hint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(new Hints());
-        Assert.Contains(hints, hint => screen.StartsWith("music: Menu\nGameManager Main Camera MainMenu\nUI Root\n  GoToLast\n  LoadingScreen\n    Loading\n      Hint: " + hint + "\n      Wheel Loader\nmusic: Game\n"));
+        Assert.Contains(hints, hint => screen.StartsWith("music: Menu\nGameManager Main Camera MainMenu\nUI Root\n  GoToLast\nLoadingScreen\n  Loading\n    Hint: " + hint + "\n    Wheel Loader\nmusic: Game\n"));
+        Assert.DoesNotContain("  Loading\n", screen.Substring(screen.IndexOf("music: Game\n")));
+        Assert.Single(Player.objects, go => go.name == "LoadingScreen");
         Assert.Equal(-200f / 30, loader.eulerAngles.z, 2);
         Assert.Equal(-200f / 30, wheel.eulerAngles.z, 2);
     }

@@ -76,6 +76,8 @@ public class GameMenu : MonoBehaviour {
 	}
 	
 	void Awake(){
+		if (GameUtil.loadScreen != null) Destroy(GameUtil.loadScreen);
+		GameUtil.loadScreen = load.transform.parent.gameObject;
 		DontDestroyOnLoad(load.transform.parent.gameObject);
 		load.SetActive(false);
 		isPaused= false;

@@ -50,6 +50,7 @@ public static class GameUtil {
 	public static string link;
 	
 	public static bool isPlayingGame;
+	public static GameObject loadScreen;
 	
 	private static bool bannerInit = false;
 	private static bool bannerIsOnScreen = false;
