@@ -525,7 +525,7 @@ internal class GameManager : MonoBehaviour
     public IEnumerator WaitInterstitial()
     {
         yield return new WaitForSeconds(1.5f);
-        GameUtil.showAd("I");
+        GameUtil.showAd(GameUtil.SHOW_INTERSTITIAL);
 
     }
 
