@@ -1,11 +1,9 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class RotateAxis : MonoBehaviour
 {
     private Vector3 dir;
     private Transform transf;
-    static Dictionary<string, int> nu;
     public int speed = 200;
     public string directon = "back";
 
