@@ -468,24 +468,21 @@ public static class SaveManager
 
     public static void SetMusicVolume(float nr)
     {
-        int val = UnityEngine.Mathf.FloorToInt(nr * 100);
-        musicVolume = val;
+        musicVolume = UnityEngine.Mathf.FloorToInt(nr * 100);
         PlayerPrefs.SetInt("musicVolume", musicVolume);
         PlayerPrefs.Save();
     }
 
     public static void SetSFXVolume(float nr)
     {
-        int val = UnityEngine.Mathf.FloorToInt(nr * 100);
-        effectsVolume = val;
+        effectsVolume = UnityEngine.Mathf.FloorToInt(nr * 100);
         PlayerPrefs.SetInt("effectsVolume", effectsVolume);
         PlayerPrefs.Save();
     }
 
     public static void SetQuality(float nr)
     {
-        int val = (int)(nr * 5);
-        quality = val;
+        quality = (int)(nr * 5);
         PlayerPrefs.SetInt("quality", quality);
         PlayerPrefs.Save();
     }

@@ -30,9 +30,7 @@ public class Hints : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int rgt = Random.Range(0,8);
-		
-		hintText.text = hint[rgt];
+		hintText.text = hint[Random.Range(0,8)];
 
 	}
 	

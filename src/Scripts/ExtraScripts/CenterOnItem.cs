@@ -37,8 +37,7 @@ internal class CenterOnItem : MonoBehaviour
 
     void Awake()
     {
-        Transform parent = transform;
-        foreach (Transform child in parent)
+        foreach (Transform child in transform)
         {
             items.Add(child);
         }
