@@ -383,12 +383,12 @@ public static class SaveManager
         }
     }
 
-    public static void SetLeveScore(int level, int stars)
+    public static void SetLeveScore(int level, int score)
     {
-        if (levelScore[level - 1] < stars)
+        if (levelScore[level - 1] < score)
         {
-            levelScore[level - 1] = stars;
-            PlayerPrefs.SetInt("LevelScore" + level, stars);
+            levelScore[level - 1] = score;
+            PlayerPrefs.SetInt("LevelScore" + level, score);
             PlayerPrefs.Save();
         }
     }

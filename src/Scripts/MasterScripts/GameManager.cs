@@ -260,10 +260,10 @@ internal class GameManager : MonoBehaviour
             yield return call;
             if (call.error == null)
             {
-                StringReader url = new StringReader(call.text);
+                StringReader reader = new StringReader(call.text);
                 XmlDocument XMLFile = new XmlDocument();
                 XMLFile.XmlResolver = null;
-                XMLFile.Load(url);
+                XMLFile.Load(reader);
                 yield return XMLFile;
                 if (mobile == 0)
                 {
